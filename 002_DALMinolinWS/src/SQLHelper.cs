@@ -128,8 +128,9 @@ namespace DAL_MinolinWS
             try
             {
                     // _SqlConn must already exist, which the constructor makes sure of by opening
-                    // it. Closing an already closed connection is skipped.
-                    if(_SqlConn.State != System.Data.ConnectionState.Closed){
+                    // it. Closing an already closed connection is skipped, and so is closing one
+                    // that carries a pending transaction, which closing would roll back.
+                    if(_SqlConn.State != System.Data.ConnectionState.Closed && (_Transaction == null || _Transaction.Connection == null)){
                     _SqlConn.Close();
                 }
             }
@@ -147,8 +148,9 @@ namespace DAL_MinolinWS
             try
             {
                     // A null _SqlConn raises NullReferenceException here. That exception is not
-                    // caught, because only SqlException is swallowed.
-                    if(_SqlConn.State != System.Data.ConnectionState.Closed){
+                    // caught, because only SqlException is swallowed. A pending transaction keeps
+                    // the connection open, so that the caller can still roll it back.
+                    if(_SqlConn.State != System.Data.ConnectionState.Closed && (_Transaction == null || _Transaction.Connection == null)){
                         
                     _SqlConn.Close();
                 }

@@ -41,7 +41,7 @@ namespace EMV_Card
         {
             for (int i = 0; i < alEmvApp.Count; i++)
             {
-                if (alEmvApp[i].AID == abAid)
+                if (alEmvApp[i].AID.SequenceEqual(abAid))
                 {
                     return alEmvApp[i];
                 }

@@ -13,7 +13,7 @@ namespace SyvoVel
     /// <summary>
     /// This is a wrapper that puts a single Info child element under Additional_Info.
     /// </summary>
-    class Additional_Info
+    public class Additional_Info
     {
         // Parameters 
         [XmlElement(ElementName = "Info")]

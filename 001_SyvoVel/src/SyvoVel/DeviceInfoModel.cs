@@ -14,7 +14,7 @@ namespace SyvoVel
     /// <summary>
     /// This model is used to read a DeviceInfo element that carries an extra Additional_Info child.
     /// </summary>
-    class DeviceInfoModel
+    public class DeviceInfoModel
     {
         public DeviceInfoModel()
         { }

@@ -2,7 +2,7 @@ using System.Xml;
 
 namespace SyvoVel
 {
-    class Info
+    public class Info
     {
         /// <summary>
         /// Mapped to XML attributes named "name" and "value".
