@@ -61,12 +61,17 @@ namespace Tests
             Assert.Contains("9F09:0096", entries);
             Assert.Contains("9F27:80", entries);
             Assert.Equal(new byte[] { 0x00, 0x00, 0x04, 0xE2 }, tag(0x81));
+
+            // A PAN of nineteen digits: track 1 takes track 2 from behind its separator.
+            readCard("NE", visaCard.Select(s => s.StartsWith("57=") ? "57=4761739001010010123D2512201F" : s).ToArray());
+            Assert.Equal("4761739001010010123=2512201", sTrack2);
+            Assert.Equal("B4761739001010010123^SMITHJOHN^251220100000000000", sTrack1);
         }
 
         [Fact]
         public void CardThatNoApplicationFitsLeavesOutputs()
         {
-            readCard("NE", "4F=A0000009999999", "57=5500000000000004D2512", "PIN=1234");
+            readCard("NE", "4F=A0000009999999", "57=5500000000000004D2512F", "PIN=1234");
             Assert.True(new[] { sException, sCardNumber, sTrack2, sTrack1, sName, sPinBlock, sTLV }.All(s => s == "unset"));
         }
 
@@ -76,6 +81,10 @@ namespace Tests
             readCard("N1", visaCard);
             Assert.Equal(new byte[4], tag(0x9F1B));
             Assert.Contains("95:8000048000", sTLV.Split('|'));
+
+            // The kernel's own results stay: here DDA failed, for want of the CA key 07.
+            readCard("N1", visaCard.Select(s => s == "8F=92" ? "8F=07" : s).ToArray());
+            Assert.Contains("95:8800048000", sTLV.Split('|'));
         }
 
         [Fact]
@@ -85,8 +94,11 @@ namespace Tests
             ProcessEMVTxn objTxn = readCard("NE", visaCard);
             objTxn.setField55Data(objVal, "000");
             Assert.Equal(new byte[] { 0x40 }, tag(0x9F27));
-            Assert.Equal(new byte[] { 0x00 }, tag(0x8A));
+            Assert.Equal(new byte[] { 0x30, 0x30 }, tag(0x8A));
             Assert.Equal(objVal, tag(0x91));
+            objTxn.setField55Data(objVal, "51");
+            Assert.Equal(new byte[] { 0x35, 0x31 }, tag(0x8A));
+            Assert.Equal(new byte[] { 0x00 }, tag(0x9F27));
 
             objTxn = readCard("NE", visaCard);
             byte[] objVal71 = { 0x72, 0x0B, 0x9F, 0x18, 0x04, 0x00, 0x00, 0x00, 0x07, 0x86, 0x02, 0x80, 0xCA };
@@ -95,7 +107,11 @@ namespace Tests
             Assert.Equal(new byte[] { 0x30, 0x35 }, tag(0x89));
             Assert.Equal(new byte[] { 0x00 }, tag(0x9F27));
 
-            Assert.Throws<EmvException>(() => objTxn.setField55Data(objVal, "ZZ"));
+            // "00" approves as "000" does, in both overloads.
+            readCard("NE", visaCard).setField55Data(objVal, "00");
+            Assert.Equal(new byte[] { 0x40 }, tag(0x9F27));
+            readCard("NE", visaCard).setField55Data(objVal, objVal71, "00");
+            Assert.Equal(new byte[] { 0x40 }, tag(0x9F27));
         }
 
         [Fact]
@@ -121,10 +137,21 @@ namespace Tests
             Array.Copy(new byte[] { 0xA0, 0x00, 0x00, 0x00, 0x03, 0x20, 0x10 }, abAid, 7);
             Assert.Equal("ELECTRON", System.Text.Encoding.ASCII.GetString(new EmvAid().GetSpecificApp(abAid).AppName).TrimEnd('\0'));
             Assert.Same(objEmv.getAlEmvApp()[2], objEmv.GetSpecificApp(abAid));
+            EMV_APPLIST objPboc = objEmv.getAlEmvApp()[0];
+            Assert.Equal(new byte[] { 0x03, 0x9F, 0x37, 0x04, 0x00 }, objPboc.dDOL.Take(5));
+            Assert.Equal(new byte[] { 0x0F, 0x9F, 0x02, 0x06, 0x5F }, objPboc.tDOL.Take(5));
+            foreach (string sApp in new[] { "Diners", "Rupay" })
+            {
+                abAid = new byte[abAid.Length];
+                Array.Copy(sApp == "Diners" ? new byte[] { 0xA0, 0x00, 0x00, 0x01, 0x52, 0x30, 0x10 } : new byte[] { 0xA0, 0x00, 0x00, 0x05, 0x24, 0x10, 0x10 }, abAid, 7);
+                EMV_APPLIST objApp = objEmv.GetSpecificApp(abAid);
+                Assert.Equal(sApp, System.Text.Encoding.ASCII.GetString(objApp.AppName).TrimEnd('\0'));
+                Assert.Equal(7, objApp.AidLen);
+            }
 
             // Only the table holds Visa Electron: once it is loaded, such a card is read.
             objEmv.AddApp();
-            readCard("NE", "4F=A0000000032010", "57=4000000000000002D2512", "5F20=4C4545", "8F=92", "9F26=0102030405060708", "9F27=80", "9F34=1F0000", "PIN=1234");
+            readCard("NE", "4F=A0000000032010", "57=4000000000000002D2512F", "5F20=4C4545", "8F=92", "9F26=0102030405060708", "9F27=80", "9F34=1F0000", "PIN=1234");
             Assert.Equal("4000000000000002", sCardNumber);
         }
 

@@ -176,16 +176,25 @@ namespace com.pax.mposapi
 
         /// <summary>
         /// Offline data authentication needs the CA key that the card names: RID from 9F06, index
-        /// from 8F.
+        /// from 8F. Its result goes into the TVR (95).
         /// </summary>
         public int cardAuth()
         {
-            byte[] aid, keyIdx;
+            byte[] aid, keyIdx, aip;
+            byte[] tvr = new byte[5];
+            tagStore[0x95] = tvr;
             if (!tagStore.TryGetValue(0x9F06, out aid) || aid.Length < 5 || !tagStore.TryGetValue(0x8F, out keyIdx))
             {
+                // offline data authentication was not performed
+                tvr[0] |= 0x80;
                 return NO_CAPK;
             }
             bCardAuthOk = capks.Any(k => k.KeyID == keyIdx[0] && k.RID.SequenceEqual(aid.Take(5)));
+            if (!bCardAuthOk)
+            {
+                // SDA failed for a card whose AIP (82) offers SDA alone, else DDA failed
+                tvr[0] |= (byte)(tagStore.TryGetValue(0x82, out aip) && (aip[0] & 0x61) == 0x40 ? 0x40 : 0x08);
+            }
             return bCardAuthOk ? 0 : NO_CAPK;
         }
 
@@ -300,8 +309,8 @@ namespace com.pax.mposapi
         }
 
         /// <summary>
-        /// The card file's tags; track 2 (57) is held as the ASCII text "PAN=YYMM...". Null when no
-        /// card is inserted.
+        /// The card file's tags, held as the card holds them: track 2 (57) in packed digits, D
+        /// between PAN and expiry, F padding. Null when no card is inserted.
         /// </summary>
         private static Dictionary<int, byte[]> readCard(out string sPin)
         {
@@ -322,10 +331,6 @@ namespace com.pax.mposapi
                 if (parts[0] == "PIN")
                 {
                     sPin = parts[1];
-                }
-                else if (parts[0] == "57")
-                {
-                    card[0x57] = System.Text.Encoding.ASCII.GetBytes(parts[1].ToUpper().Replace('D', '=').TrimEnd('F'));
                 }
                 else
                 {

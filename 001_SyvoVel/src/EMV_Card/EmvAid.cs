@@ -96,7 +96,7 @@ namespace EMV_Card
                 System.Array.Copy(DDOL, 0, item.dDOL, 0, DDOL.Length);
 
                 byte[] TDOL = { 0x0F, 0x9F, 0x02, 0x06, 0x5F, 0x2A, 0x02, 0x9A, 0x03, 0x9C, 0x01, 0x95, 0x05, 0x9F, 0x37, 0x04 };
-                System.Array.Copy(TDOL, 0, item.dDOL, 0, TDOL.Length);
+                System.Array.Copy(TDOL, 0, item.tDOL, 0, TDOL.Length);
 
                 alEmvApp.Add(item);
 
@@ -293,7 +293,7 @@ namespace EMV_Card
                 item = new EMV_APPLIST();
                 nameByte = System.Text.Encoding.ASCII.GetBytes("Diners");
                 System.Array.Copy(nameByte, 0, item.AppName, 0, nameByte.Length);
-                bRtnHexVal = System.Text.Encoding.ASCII.GetBytes("A0000001523010");
+                bRtnHexVal = StringToByteArray("A0000001523010");
                 System.Array.Copy(bRtnHexVal, 0, item.AID, 0, bRtnHexVal.Length);
                 item.AidLen = (byte)bRtnHexVal.Length;
                 item.FloorLimit = 1;
@@ -319,7 +319,7 @@ namespace EMV_Card
                 item = new EMV_APPLIST();
                 nameByte = System.Text.Encoding.ASCII.GetBytes("Rupay");
                 System.Array.Copy(nameByte, 0, item.AppName, 0, nameByte.Length);
-                bRtnHexVal = System.Text.Encoding.ASCII.GetBytes("A000005241010");
+                bRtnHexVal = StringToByteArray("A0000005241010");
                 System.Array.Copy(bRtnHexVal, 0, item.AID, 0, bRtnHexVal.Length);
                 item.AidLen = (byte)bRtnHexVal.Length;
                 item.FloorLimit = 1;

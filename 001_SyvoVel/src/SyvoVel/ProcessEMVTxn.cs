@@ -79,8 +79,7 @@ namespace SyvoVel
         }
         /// <summary>
         /// Passes the issuer's answer to the kernel and finishes the transaction. objVal goes into
-        /// tag 91 and is also passed as the script data to completeTrans. A null objVal is sent as
-        /// an empty value so tag 91 is always set.
+        /// tag 91. A null objVal is sent as an empty value so tag 91 is always set.
         /// </summary>
         public void setField55Data(byte[] objVal, string sResponseCode)
         {
@@ -97,15 +96,15 @@ namespace SyvoVel
                     emv.setTLVData(0x91, temp);
                 }
                 byte[] bResponseCode = null;
-                // "00" and "000" both become a single byte 0x00 in tag 8A. Any other code is
-                // parsed as hex, so "05" becomes {0x05}. A code that is not valid hex yields null.
+                // Tag 8A carries the code's two characters: "00" and "000" both become "00", and
+                // "05" becomes {0x30,0x35}.
                 if ((sResponseCode == "00") || (sResponseCode == "000"))
                 {
-                    bResponseCode = StringToByteArray("00");
+                    bResponseCode = Encoding.ASCII.GetBytes("00");
                 }
                 else
                 {
-                    bResponseCode = StringToByteArray(sResponseCode);
+                    bResponseCode = Encoding.ASCII.GetBytes(sResponseCode);
                 }
                 try
                 {
@@ -140,16 +139,16 @@ namespace SyvoVel
             try
             {
                 Log("completeTrans before" + ONLINEAPPROVED);
-                // Only "000" selects ONLINEAPPROVED. Every other code, including "00", completes
-                // with ONLINEDECLINED (3).
-                if (sResponseCode == "000")
+                // "00" and "000" select ONLINEAPPROVED. Every other code completes with
+                // ONLINEDECLINED (3). This overload has no issuer scripts to pass.
+                if ((sResponseCode == "00") || (sResponseCode == "000"))
                 {
-                    iCompleteTranResult = emv.completeTrans(ONLINEAPPROVED, objVal);
+                    iCompleteTranResult = emv.completeTrans(ONLINEAPPROVED, new byte[0]);
 
                 }
                 else
                 {
-                    iCompleteTranResult = emv.completeTrans(ONLINEDECLINED, objVal);
+                    iCompleteTranResult = emv.completeTrans(ONLINEDECLINED, new byte[0]);
 
                 }
                 // completeTrans returns at least two ints, the result and the AC type. Only the
@@ -184,9 +183,8 @@ namespace SyvoVel
             }
         }
         /// <summary>
-        /// Works like the overload above, with three differences. The response code is encoded as
-        /// ISO-8859-1 characters, so "05" becomes {0x30,0x35}. The same bytes are also written to
-        /// tag 89. Script data comes from objVal71 rather than objVal.
+        /// Works like the overload above, with two differences. The response code bytes are also
+        /// written to tag 89. Script data comes from objVal71.
         /// </summary>
         public void setField55Data(byte[] objVal, byte[] objVal71, string sResponseCode)
         {
@@ -262,9 +260,8 @@ namespace SyvoVel
             {
 
                 Log("completeTrans before" + ONLINEAPPROVED);
-                // As in the other overload, only "000" completes as approved. "00" still goes
-                // through ONLINEDECLINED.
-                if (sResponseCode == "000")
+                // As in the other overload, "00" and "000" complete as approved.
+                if ((sResponseCode == "00") || (sResponseCode == "000"))
                 {
                     iCompleteTranResult = emv.completeTrans(ONLINEAPPROVED, objVal71);
 
@@ -353,7 +350,7 @@ namespace SyvoVel
             // 0x0f is the byte count of the tag-length pairs that follow: 9F02/6, 5F2A/2, 9A/3,
             // 9C/1, 95/5, 9F37/4, which is 15 bytes.
             byte[] tDOL = { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
-            Array.Copy(tDOL, 0, app.dDOL, 0, tDOL.Length);
+            Array.Copy(tDOL, 0, app.tDOL, 0, tDOL.Length);
           
             //mru
             EMV_APPLIST app_mru = new EMV_APPLIST();
@@ -378,7 +375,7 @@ namespace SyvoVel
             dDOL = new byte[] { (byte)0x03, (byte)0x9F, (byte)0x37, (byte)0x04 };
             Array.Copy(dDOL, 0, app_mru.dDOL, 0, dDOL.Length);
             tDOL = new byte[] { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
-            Array.Copy(tDOL, 0, app_mru.dDOL, 0, tDOL.Length);
+            Array.Copy(tDOL, 0, app_mru.tDOL, 0, tDOL.Length);
 
             EMV_APPLIST  app_mru1 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("flash");
@@ -402,7 +399,7 @@ namespace SyvoVel
             dDOL = new byte[] { (byte)0x03, (byte)0x9F, (byte)0x37, (byte)0x04 };
             Array.Copy(dDOL, 0, app_mru1.dDOL, 0, dDOL.Length);
             tDOL = new byte[] { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
-            Array.Copy(tDOL, 0, app_mru1.dDOL, 0, tDOL.Length);
+            Array.Copy(tDOL, 0, app_mru1.tDOL, 0, tDOL.Length);
               
 
             //master
@@ -424,7 +421,7 @@ namespace SyvoVel
             AcquierId = new byte[] { (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x12, (byte)0x34, (byte)0x56 };
             Array.Copy(AcquierId, 0, app.AcquierId, 0, AcquierId.Length);
             Array.Copy(dDOL, 0, app.dDOL, 0, dDOL.Length);
-            Array.Copy(tDOL, 0, app.dDOL, 0, tDOL.Length);
+            Array.Copy(tDOL, 0, app.tDOL, 0, tDOL.Length);
 
             //maestro
             EMV_APPLIST app1m = new EMV_APPLIST();
@@ -445,7 +442,7 @@ namespace SyvoVel
             Array.Copy(TACDefault1_m, 0, app1m.TACDefault, 0, TACDefault1_m.Length);
             Array.Copy(AcquierId, 0, app1m.AcquierId, 0, AcquierId.Length);
             Array.Copy(dDOL, 0, app1m.dDOL, 0, dDOL.Length);
-            Array.Copy(tDOL, 0, app1m.dDOL, 0, tDOL.Length);
+            Array.Copy(tDOL, 0, app1m.tDOL, 0, tDOL.Length);
 
 
             //visa
@@ -907,8 +904,10 @@ namespace SyvoVel
                             tagValues[i] = Encoding.ASCII.GetString(trackData.data);
                             tagEntries[i] = "Tag:" + tags[i] + "------Len:" + trackData.data.Length + "------Val:" + tagValues[i];
                             isTrackClear = trackData.encMode == default(EncryptionMode);
-                            track2String = Encoding.ASCII.GetString(trackData.data);
-                            sTrack2datanew = Encoding.ASCII.GetString(trackData.data);
+                            // Tag 57 holds packed digits: D separates PAN and expiry, F pads the
+                            // end. The track text takes '=' as its separator.
+                            track2String = ByteArrayToHexString(trackData.data).Replace('D', '=').TrimEnd('F');
+                            sTrack2datanew = track2String;
                             // The PAN is the part of track 2 before the first '='.
                             sCardNumber = extractPan(sTrack2datanew);
                             if (sCardNumber != null && sCardNumber != "")
@@ -956,9 +955,8 @@ namespace SyvoVel
                             try
                             {
                                 // Track 1 is built from the PAN, the name with '/' removed, and
-                                // track 2 from character 17 onwards, padded with eleven zeros. A
-                                // track 2 shorter than 17 characters throws.
-                                sTrack1Data = "B" + sCardNumber + "^" + sCustomerName + "^" + sTrack2datanew.Substring(17) + "00000000000";
+                                // track 2 from behind its separator, padded with eleven zeros.
+                                sTrack1Data = "B" + sCardNumber + "^" + sCustomerName + "^" + sTrack2datanew.Substring(sCardNumber.Length + 1) + "00000000000";
                             }
                             catch (Exception ex)
                             {
@@ -1192,11 +1190,16 @@ namespace SyvoVel
             emv.setTLVData(0x9A, txnDate);
             if (stxnType == "N1")
             {
-                // For "N1" the floor limit is set to four zero bytes and the TVR is given fixed
-                // bits before the kernel runs the transaction flow.
+                // For "N1" the floor limit is set to four zero bytes and fixed bits are added to
+                // the kernel's TVR, whose own results stay, before it runs the transaction flow.
                 byte[] floorLimit = new byte[4];
                 emv.setTLVData(0x9F1B, floorLimit);
                 byte[] tvr = { (byte)0x80, (byte)0x00, (byte)0x04, (byte)0x80, (byte)0x00 };
+                byte[] kernelTvr = emv.getTLVData(0x95, default(EncryptionMode), (byte)0).data;
+                for (int i = 0; i < tvr.Length; i++)
+                {
+                    tvr[i] |= kernelTvr[i];
+                }
                 emv.setTLVData(0x95, tvr);
             }
             Log("Inside  emvProc/bfr  startTrans:" + iTxnAmt.ToString());
@@ -1214,8 +1217,8 @@ namespace SyvoVel
         }
 
         /// <summary>
-        /// Only logs TVR, TSI, CVM, version, cryptogram and unpredictable number. If tag 9F34 is
-        /// missing, the read of cvmData below throws.
+        /// Only logs TVR, TSI, CVM, version, cryptogram and unpredictable number. A missing tag
+        /// ends the logging, not the transaction.
         /// </summary>
         private void emvGetAndPrintResult(int result, int acType)
         {
@@ -1281,7 +1284,7 @@ namespace SyvoVel
             }
             catch (Exception ex)
             {
-                throw ex;
+                Log("emvGetAndPrintResult " + ex.Message);
             }
         }
 
