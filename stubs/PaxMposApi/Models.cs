@@ -1,5 +1,5 @@
 // Stand-in for the PAX mPOS pinpad SDK (com.pax.mposapi): the data blocks that its callers fill.
-// Written from the callers in 001_SyvoVel; see README.md.
+// Written from the callers in SyvoVel; see README.md.
 namespace com.pax.mposapi.DataModel
 {
     public enum EncryptionMode
