@@ -16,7 +16,7 @@ namespace SyvoVel
     /// Acts as the EMV kernel's callback handler: emvPreProc registers this instance, and the
     /// kernel calls the on* methods below during the chip flow.
     /// </summary>
-    public class  ProcessEMVTxn : EmvCallbackHandler
+    public class ProcessEMVTxn : EmvCallbackHandler
     {
         private int[] iCompleteTranResult;
         private byte[] encpindata;
@@ -315,90 +315,90 @@ namespace SyvoVel
             EMV_APPLIST app = new EMV_APPLIST();
             byte[] AppName;
             byte[] RID;
-            byte[] version1 = { (byte)0x00, (byte)0x64 };
+            byte[] version1 = { 0x00, 0x64 };
 
-            byte[] version3 = { (byte)0x00, (byte)0x01 };
-            byte[] version4 = { (byte)0x00, (byte)0x01 };
+            byte[] version3 = { 0x00, 0x01 };
+            byte[] version4 = { 0x00, 0x01 };
             byte[] version5 = StringToByteArray("0096");
 
             AppName = Encoding.ASCII.GetBytes("flash");
             // AppName is copied into a buffer that already exists. Names must not be longer than
             // app.AppName, or Array.Copy throws.
             Array.Copy(AppName, 0, app.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x03, (byte)0x20, (byte)0x10 };
+            RID = new byte[] { 0xa0, 0x00, 0x00, 0x00, 0x03, 0x20, 0x10 };
             Array.Copy(RID, 0, app.AID, 0, RID.Length);
             Array.Copy(version1, 0, app.Version, 0, version1.Length);
             // AidLen must match the number of AID bytes copied above. The kernel reads only AidLen
             // bytes of the AID buffer.
-            app.AidLen = (byte)0x07;
+            app.AidLen = 0x07;
             app.FloorLimit = 0;
             // Threshold, FloorLimit and the amounts are in the same minor units as iTxnAmt.
             app.Threshold = 50000;
-            byte[] TACDenial = { (byte)0x00, (byte)0x10, (byte)0x00, (byte)0x00, (byte)0x00 };
+            byte[] TACDenial = { 0x00, 0x10, 0x00, 0x00, 0x00 };
             Array.Copy(TACDenial, 0, app.TACDenial, 0, TACDenial.Length);
-            byte[] TACOnline = { (byte)0xD8, (byte)0x40, (byte)0x04, (byte)0xF8, (byte)0x00 };
+            byte[] TACOnline = { 0xD8, 0x40, 0x04, 0xF8, 0x00 };
             Array.Copy(TACOnline, 0, app.TACOnline, 0, TACOnline.Length);
-            byte[] TACDefault = { (byte)0xD8, (byte)0x40, (byte)0x00, (byte)0xA8, (byte)0x00 };
+            byte[] TACDefault = { 0xD8, 0x40, 0x00, 0xA8, 0x00 };
             Array.Copy(TACDefault, 0, app.TACDefault, 0, TACDefault.Length);
-            byte[] AcquierId = { (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x12, (byte)0x34, (byte)0x56 };
+            byte[] AcquierId = { 0x00, 0x00, 0x00, 0x12, 0x34, 0x56 };
             Array.Copy(AcquierId, 0, app.AcquierId, 0, AcquierId.Length);
             // A DOL is encoded as tag then length. The first byte here is a total byte count,
             // followed by one tag-length pair.
-            byte[] dDOL = { (byte)0x03, (byte)0x9F, (byte)0x37, (byte)0x04 };
+            byte[] dDOL = { 0x03, 0x9F, 0x37, 0x04 };
 
             Array.Copy(dDOL, 0, app.dDOL, 0, dDOL.Length);
             // 0x0f is the byte count of the tag-length pairs that follow: 9F02/6, 5F2A/2, 9A/3,
             // 9C/1, 95/5, 9F37/4, which is 15 bytes.
-            byte[] tDOL = { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
+            byte[] tDOL = { 0x0f, 0x9f, 0x02, 0x06, 0x5f, 0x2a, 0x02, 0x9a, 0x03, 0x9c, 0x01, 0x95, 0x05, 0x9f, 0x37, 0x04 };
             Array.Copy(tDOL, 0, app.tDOL, 0, tDOL.Length);
           
             //mru
             EMV_APPLIST app_mru = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("flash");
             Array.Copy(AppName, 0, app_mru.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x03, (byte)0x10, (byte)0x10 };
+            RID = new byte[] { 0xa0, 0x00, 0x00, 0x00, 0x03, 0x10, 0x10 };
             Array.Copy(RID, 0, app_mru.AID, 0, RID.Length);
             Array.Copy(version1, 0, app_mru.Version, 0, version1.Length);
-            app_mru.AidLen = (byte)0x07;
+            app_mru.AidLen = 0x07;
 
 
-            app_mru.FloorLimit = (int)0x01;
+            app_mru.FloorLimit = 0x01;
             app_mru.Threshold = 50000;
-            TACDenial = new byte[] { (byte)0x00, (byte)0x10, (byte)0x00, (byte)0x00, (byte)0x00 };
+            TACDenial = new byte[] { 0x00, 0x10, 0x00, 0x00, 0x00 };
             Array.Copy(TACDenial, 0, app_mru.TACDenial, 0, TACDenial.Length);
-            TACOnline = new byte[] { (byte)0xD8, (byte)0x40, (byte)0x04, (byte)0xF8, (byte)0x00 };
+            TACOnline = new byte[] { 0xD8, 0x40, 0x04, 0xF8, 0x00 };
             Array.Copy(TACOnline, 0, app_mru.TACOnline, 0, TACOnline.Length);
-            TACDefault = new byte[] { (byte)0xD8, (byte)0x40, (byte)0x00, (byte)0xA8, (byte)0x00 };
+            TACDefault = new byte[] { 0xD8, 0x40, 0x00, 0xA8, 0x00 };
             Array.Copy(TACDefault, 0, app_mru.TACDefault, 0, TACDefault.Length);
-            AcquierId = new byte[] { (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x21, (byte)0x34, (byte)0x56 };
+            AcquierId = new byte[] { 0x00, 0x00, 0x00, 0x21, 0x34, 0x56 };
             Array.Copy(AcquierId, 0, app_mru.AcquierId, 0, AcquierId.Length);
-            dDOL = new byte[] { (byte)0x03, (byte)0x9F, (byte)0x37, (byte)0x04 };
+            dDOL = new byte[] { 0x03, 0x9F, 0x37, 0x04 };
             Array.Copy(dDOL, 0, app_mru.dDOL, 0, dDOL.Length);
-            tDOL = new byte[] { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
+            tDOL = new byte[] { 0x0f, 0x9f, 0x02, 0x06, 0x5f, 0x2a, 0x02, 0x9a, 0x03, 0x9c, 0x01, 0x95, 0x05, 0x9f, 0x37, 0x04 };
             Array.Copy(tDOL, 0, app_mru.tDOL, 0, tDOL.Length);
 
             EMV_APPLIST  app_mru1 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("flash");
             Array.Copy(AppName, 0, app_mru1.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x03, (byte)0x33, (byte)0x00, (byte)0x00 };
+            RID = new byte[] { 0xa0, 0x00, 0x00, 0x03, 0x33, 0x00, 0x00 };
             Array.Copy(RID, 0, app_mru1.AID, 0, RID.Length);
             Array.Copy(version1, 0, app_mru1.Version, 0, version1.Length);
-            app_mru1.AidLen = (byte)0x07;
+            app_mru1.AidLen = 0x07;
 
 
-            app_mru1.FloorLimit = (int)0x00;
+            app_mru1.FloorLimit = 0x00;
             app_mru1.Threshold = 50000;
-            TACDenial = new byte[] { (byte)0x00, (byte)0x10, (byte)0x00, (byte)0x00, (byte)0x00 };
+            TACDenial = new byte[] { 0x00, 0x10, 0x00, 0x00, 0x00 };
             Array.Copy(TACDenial, 0, app_mru1.TACDenial, 0, TACDenial.Length);
-            TACOnline = new byte[] { (byte)0xD8, (byte)0x40, (byte)0x04, (byte)0xF8, (byte)0x00 };
+            TACOnline = new byte[] { 0xD8, 0x40, 0x04, 0xF8, 0x00 };
             Array.Copy(TACOnline, 0, app_mru1.TACOnline, 0, TACOnline.Length);
-            TACDefault = new byte[] { (byte)0xD8, (byte)0x40, (byte)0x00, (byte)0xA8, (byte)0x00 };
+            TACDefault = new byte[] { 0xD8, 0x40, 0x00, 0xA8, 0x00 };
             Array.Copy(TACDefault, 0, app_mru1.TACDefault, 0, TACDefault.Length);
-            AcquierId = new byte[] { (byte)0x01, (byte)0x02, (byte)0x03, (byte)0x04, (byte)0x05, (byte)0x06 };
+            AcquierId = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06 };
             Array.Copy(AcquierId, 0, app_mru1.AcquierId, 0, AcquierId.Length);
-            dDOL = new byte[] { (byte)0x03, (byte)0x9F, (byte)0x37, (byte)0x04 };
+            dDOL = new byte[] { 0x03, 0x9F, 0x37, 0x04 };
             Array.Copy(dDOL, 0, app_mru1.dDOL, 0, dDOL.Length);
-            tDOL = new byte[] { (byte)0x0f, (byte)0x9f, (byte)0x02, (byte)0x06, (byte)0x5f, (byte)0x2a, (byte)0x02, (byte)0x9a, (byte)0x03, (byte)0x9c, (byte)0x01, (byte)0x95, (byte)0x05, (byte)0x9f, (byte)0x37, (byte)0x04 };
+            tDOL = new byte[] { 0x0f, 0x9f, 0x02, 0x06, 0x5f, 0x2a, 0x02, 0x9a, 0x03, 0x9c, 0x01, 0x95, 0x05, 0x9f, 0x37, 0x04 };
             Array.Copy(tDOL, 0, app_mru1.tDOL, 0, tDOL.Length);
               
 
@@ -406,19 +406,19 @@ namespace SyvoVel
             EMV_APPLIST app1 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("flash");
             Array.Copy(AppName, 0, app1.AppName, 0, AppName.Length);
-            byte[] RID1 = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x04 };
+            byte[] RID1 = { 0xa0, 0x00, 0x00, 0x00, 0x04 };
             Array.Copy(RID1, 0, app1.AID, 0, RID1.Length);
             Array.Copy(version1, 0, app1.Version, 0, version1.Length);
-            app1.AidLen = (byte)0x05;
+            app1.AidLen = 0x05;
             app1.FloorLimit = 0;
             app1.Threshold = 50000;
-            byte[] TACDenial1 = { (byte)0x04, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00 };
+            byte[] TACDenial1 = { 0x04, 0x00, 0x00, 0x00, 0x00 };
             Array.Copy(TACDenial1, 0, app1.TACDenial, 0, TACDenial1.Length);
-            byte[] TACOnline1 = { (byte)0xF8, (byte)0x50, (byte)0xAC, (byte)0xF8, (byte)0x00 };
+            byte[] TACOnline1 = { 0xF8, 0x50, 0xAC, 0xF8, 0x00 };
             Array.Copy(TACOnline1, 0, app1.TACOnline, 0, TACOnline1.Length);
-            byte[] TACDefault1 = { (byte)0xFC, (byte)0x50, (byte)0xAC, (byte)0xA0, (byte)0x00 };
+            byte[] TACDefault1 = { 0xFC, 0x50, 0xAC, 0xA0, 0x00 };
             Array.Copy(TACDefault1, 0, app1.TACDefault, 0, TACDefault1.Length);
-            AcquierId = new byte[] { (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x12, (byte)0x34, (byte)0x56 };
+            AcquierId = new byte[] { 0x00, 0x00, 0x00, 0x12, 0x34, 0x56 };
             Array.Copy(AcquierId, 0, app.AcquierId, 0, AcquierId.Length);
             Array.Copy(dDOL, 0, app.dDOL, 0, dDOL.Length);
             Array.Copy(tDOL, 0, app.tDOL, 0, tDOL.Length);
@@ -427,18 +427,18 @@ namespace SyvoVel
             EMV_APPLIST app1m = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("flash");
             Array.Copy(AppName, 0, app1m.AppName, 0, AppName.Length);
-            byte[] RID1_m = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x05, (byte)0x24, (byte)0x10, (byte)0x10 };
+            byte[] RID1_m = { 0xa0, 0x00, 0x00, 0x05, 0x24, 0x10, 0x10 };
             Array.Copy(RID1_m, 0, app1m.AID, 0, RID1_m.Length);
             Array.Copy(version1, 0, app1m.Version, 0, version1.Length);
-            app1m.AidLen = (byte)0x07;
-            app1m.FloorLimit = (int)0x01;
+            app1m.AidLen = 0x07;
+            app1m.FloorLimit = 0x01;
             app1m.Threshold = 50000;
-            app1m.FloorLimitCheck = (int)0x01;
-            byte[] TACDenial1_m = { (byte)0x04, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x00 };
+            app1m.FloorLimitCheck = 0x01;
+            byte[] TACDenial1_m = { 0x04, 0x00, 0x00, 0x00, 0x00 };
             Array.Copy(TACDenial1_m, 0, app1m.TACDenial, 0, TACDenial1_m.Length);
-            byte[] TACOnline1_m = { (byte)0xF8, (byte)0x50, (byte)0xAC, (byte)0xF8, (byte)0x00 };
+            byte[] TACOnline1_m = { 0xF8, 0x50, 0xAC, 0xF8, 0x00 };
             Array.Copy(TACOnline1_m, 0, app1m.TACOnline, 0, TACOnline1_m.Length);
-            byte[] TACDefault1_m = { (byte)0xFC, (byte)0x50, (byte)0xAC, (byte)0xA0, (byte)0x00 };
+            byte[] TACDefault1_m = { 0xFC, 0x50, 0xAC, 0xA0, 0x00 };
             Array.Copy(TACDefault1_m, 0, app1m.TACDefault, 0, TACDefault1_m.Length);
             Array.Copy(AcquierId, 0, app1m.AcquierId, 0, AcquierId.Length);
             Array.Copy(dDOL, 0, app1m.dDOL, 0, dDOL.Length);
@@ -449,27 +449,27 @@ namespace SyvoVel
             EMV_APPLIST appVisa = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("visa");
             Array.Copy(AppName, 0, appVisa.AppName, 0, AppName.Length);
-            byte[] RIDVisa = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x03 };
+            byte[] RIDVisa = { 0xa0, 0x00, 0x00, 0x00, 0x03 };
             Array.Copy(RIDVisa, 0, appVisa.AID, 0, RIDVisa.Length);
             Array.Copy(version1, 0, appVisa.Version, 0, version1.Length);
-            appVisa.AidLen = (byte)0x05;
+            appVisa.AidLen = 0x05;
 
             // The fields set here belong to app1m, not appVisa.
             app1m.FloorLimit = 400000000;
             app1m.Threshold = 50000;
-            app1m.FloorLimitCheck = (int)0x01;
+            app1m.FloorLimitCheck = 0x01;
 
 
             //visa india
             EMV_APPLIST appVisa_india = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("visa india");
             Array.Copy(AppName, 0, appVisa_india.AppName, 0, AppName.Length);
-            byte[] RIDVisa_india = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x05, (byte)0x24, (byte)0x10, (byte)0x10 };
+            byte[] RIDVisa_india = { 0xa0, 0x00, 0x00, 0x05, 0x24, 0x10, 0x10 };
             Array.Copy(RIDVisa_india, 0, appVisa_india.AID, 0, RIDVisa_india.Length);
             Array.Copy(version1, 0, appVisa_india.Version, 0, version1.Length);
-            appVisa_india.AidLen = (byte)0x07;
+            appVisa_india.AidLen = 0x07;
 
-            appVisa_india.FloorLimit = (int)0x00;
+            appVisa_india.FloorLimit = 0x00;
             appVisa_india.Threshold = 50000;
             emv.addApp(appVisa_india);
 
@@ -480,12 +480,12 @@ namespace SyvoVel
             Array.Copy(AppName, 0, appVisa_india1.AppName, 0, AppName.Length);
             // This AID is eight bytes long, so AidLen is 0x08 below. The same prefix is also
             // registered as the seven-byte AID above.
-            byte[] RIDVisa_india1 = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x05, (byte)0x24, (byte)0x10, (byte)0x10, (byte)0x01};
+            byte[] RIDVisa_india1 = { 0xa0, 0x00, 0x00, 0x05, 0x24, 0x10, 0x10, 0x01};
             Array.Copy(RIDVisa_india1, 0, appVisa_india1.AID, 0, RIDVisa_india1.Length);
             Array.Copy(version1, 0, appVisa_india1.Version, 0, version1.Length);
-            appVisa_india1.AidLen = (byte)0x08;
+            appVisa_india1.AidLen = 0x08;
 
-            appVisa_india1.FloorLimit = (int)0x00;
+            appVisa_india1.FloorLimit = 0x00;
             appVisa_india1.Threshold = 50000;
             emv.addApp(appVisa_india1);            
 
@@ -493,10 +493,10 @@ namespace SyvoVel
             EMV_APPLIST app8 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("mrupay");
             Array.Copy(AppName, 0, app8.AppName, 0, AppName.Length);
-            byte[] RID6 = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x01, (byte)0x52, (byte)0x30, (byte)0x10 };
+            byte[] RID6 = { 0xa0, 0x00, 0x00, 0x01, 0x52, 0x30, 0x10 };
             Array.Copy(RID6, 0, app8.AID, 0, RID6.Length);
             Array.Copy(version4, 0, app8.Version, 0, version4.Length);
-            app8.AidLen = (byte)0x07;
+            app8.AidLen = 0x07;
 
             app8.FloorLimit = 0;
             app8.Threshold = 50000;
@@ -505,12 +505,12 @@ namespace SyvoVel
               EMV_APPLIST app5 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("mrupayint");
             Array.Copy(AppName, 0, app5.AppName, 0, AppName.Length);
-            byte[] RID7 = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x03, (byte)0x10, (byte)0x10 };
+            byte[] RID7 = { 0xa0, 0x00, 0x00, 0x00, 0x03, 0x10, 0x10 };
             Array.Copy(RID7, 0, app5.AID, 0, RID7.Length);
             // version5 holds two bytes, parsed from "0096". Copying version4.Length bytes also
             // copies two.
             Array.Copy(version5, 0, app5.Version, 0, version4.Length);
-            app5.AidLen = (byte)0x07;
+            app5.AidLen = 0x07;
 
             app5.FloorLimit = 0;
             app5.Threshold = 50000;
@@ -519,10 +519,10 @@ namespace SyvoVel
             EMV_APPLIST app6 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("mrupayintn");
             Array.Copy(AppName, 0, app6.AppName, 0, AppName.Length);
-            byte[] RID8 = { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x04, (byte)0x10, (byte)0x10 };
+            byte[] RID8 = { 0xa0, 0x00, 0x00, 0x00, 0x04, 0x10, 0x10 };
             Array.Copy(RID8, 0, app6.AID, 0, RID8.Length);
             Array.Copy(version4, 0, app6.Version, 0, version4.Length);
-            app6.AidLen = (byte)0x07;
+            app6.AidLen = 0x07;
 
             app6.FloorLimit = 0;
             app6.Threshold = 50000;
@@ -531,21 +531,21 @@ namespace SyvoVel
             EMV_APPLIST app2 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("mc");
             Array.Copy(AppName, 0, app2.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xa0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x04 };
+            RID = new byte[] { 0xa0, 0x00, 0x00, 0x00, 0x04 };
             Array.Copy(RID, 0, app2.AID, 0, RID.Length);
-            app2.AidLen = (byte)0x05;
+            app2.AidLen = 0x05;
             // 0x05F5E100 is 100000000 in decimal.
-            app2.FloorLimit = (int)0x05F5E100; //100000000
+            app2.FloorLimit = 0x05F5E100; //100000000
             app2.Threshold = 50000;
             Array.Copy(version1, 0, app2.Version, 0, version1.Length);
             emv.addApp(app2);
             EMV_APPLIST app3 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("amex");
             Array.Copy(AppName, 0, app3.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x25 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x00, 0x25 };
             Array.Copy(RID, 0, app3.AID, 0, RID.Length);
-            app3.AidLen = (byte)0x05;
-            app3.FloorLimit = (int)0x05F5E100;
+            app3.AidLen = 0x05;
+            app3.FloorLimit = 0x05F5E100;
             app3.Threshold = 50000;
             Array.Copy(version1, 0, app3.Version, 0, version1.Length);
             emv.addApp(app3);
@@ -553,10 +553,10 @@ namespace SyvoVel
             EMV_APPLIST app4 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("jcb");
             Array.Copy(AppName, 0, app4.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x00, (byte)0x65 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x00, 0x65 };
             Array.Copy(RID, 0, app4.AID, 0, RID.Length);
-            app4.AidLen = (byte)0x05;
-            app4.FloorLimit = (int)0x05F5E100;
+            app4.AidLen = 0x05;
+            app4.FloorLimit = 0x05F5E100;
             app4.Threshold = 50000;
             Array.Copy(version1, 0, app4.Version, 0, version1.Length);
             emv.addApp(app4);
@@ -565,10 +565,10 @@ namespace SyvoVel
             AppName = Encoding.ASCII.GetBytes("unknown1");
             Array.Copy(AppName, 0, app11_1.AppName, 0, AppName.Length);
             // The same five-byte AID and version are registered again as "diners" below.
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x01, (byte)0x52 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x01, 0x52 };
             Array.Copy(RID, 0, app11_1.AID, 0, RID.Length);
-            app11_1.AidLen = (byte)0x05;
-            app11_1.FloorLimit = (int)0x05F5E100;
+            app11_1.AidLen = 0x05;
+            app11_1.FloorLimit = 0x05F5E100;
             app11_1.Threshold = 50000;
             Array.Copy(version3, 0, app11_1.Version, 0, version3.Length);
             emv.addApp(app11_1);
@@ -576,10 +576,10 @@ namespace SyvoVel
             EMV_APPLIST app12 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("unknown2");
             Array.Copy(AppName, 0, app12.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x04, (byte)0x94 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x04, 0x94 };
             Array.Copy(RID, 0, app12.AID, 0, RID.Length);
-            app12.AidLen = (byte)0x05;
-            app12.FloorLimit = (int)0x05F5E100;
+            app12.AidLen = 0x05;
+            app12.FloorLimit = 0x05F5E100;
             app12.Threshold = 50000;
             Array.Copy(version1, 0, app12.Version, 0, version1.Length);
             emv.addApp(app12);
@@ -587,10 +587,10 @@ namespace SyvoVel
             EMV_APPLIST app13 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("unknown3");
             Array.Copy(AppName, 0, app13.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x05, (byte)0x37 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x05, 0x37 };
             Array.Copy(RID, 0, app13.AID, 0, RID.Length);
-            app13.AidLen = (byte)0x05;
-            app13.FloorLimit = (int)0x05F5E100;
+            app13.AidLen = 0x05;
+            app13.FloorLimit = 0x05F5E100;
             app13.Threshold = 50000;
             Array.Copy(version1, 0, app13.Version, 0, version1.Length);
             emv.addApp(app13);
@@ -598,10 +598,10 @@ namespace SyvoVel
             EMV_APPLIST app14 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("discover");
             Array.Copy(AppName, 0, app14.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x03, (byte)0x24 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x03, 0x24 };
             Array.Copy(RID, 0, app14.AID, 0, RID.Length);
-            app14.AidLen = (byte)0x05;
-            app14.FloorLimit = (int)0x05F5E100;
+            app14.AidLen = 0x05;
+            app14.FloorLimit = 0x05F5E100;
             app14.Threshold = 50000;
             Array.Copy(version1, 0, app14.Version, 0, version1.Length);
             emv.addApp(app14);
@@ -609,10 +609,10 @@ namespace SyvoVel
             EMV_APPLIST app15 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("diners");
             Array.Copy(AppName, 0, app15.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x01, (byte)0x52 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x01, 0x52 };
             Array.Copy(RID, 0, app15.AID, 0, RID.Length);
-            app15.AidLen = (byte)0x05;
-            app15.FloorLimit = (int)0x05F5E100;
+            app15.AidLen = 0x05;
+            app15.FloorLimit = 0x05F5E100;
             app15.Threshold = 50000;
             Array.Copy(version3, 0, app15.Version, 0, version3.Length);
             emv.addApp(app15);
@@ -620,10 +620,10 @@ namespace SyvoVel
             EMV_APPLIST app16 = new EMV_APPLIST();
             AppName = Encoding.ASCII.GetBytes("interac");
             Array.Copy(AppName, 0, app16.AppName, 0, AppName.Length);
-            RID = new byte[] { (byte)0xA0, (byte)0x00, (byte)0x00, (byte)0x02, (byte)0x77 };
+            RID = new byte[] { 0xA0, 0x00, 0x00, 0x02, 0x77 };
             Array.Copy(RID, 0, app16.AID, 0, RID.Length);
-            app16.AidLen = (byte)0x05;
-            app16.FloorLimit = (int)0x05F5E100;
+            app16.AidLen = 0x05;
+            app16.FloorLimit = 0x05F5E100;
             app16.Threshold = 50000;
             Array.Copy(version1, 0, app16.Version, 0, version1.Length);
             emv.addApp(app16);
@@ -634,8 +634,8 @@ namespace SyvoVel
             // Shorter source strings would make Array.Copy throw.
             Array.Copy(Encoding.ASCII.GetBytes("111111111111111"), 0, param.MerchId, 0, 15);
             Array.Copy(Encoding.ASCII.GetBytes("12345678"), 0, param.TermId, 0, 8);
-            byte[] countryCode = { (byte)0x03, (byte)0x56 };
-            byte[] transCurrCode = { (byte)0x03, (byte)0x56 };
+            byte[] countryCode = { 0x03, 0x56 };
+            byte[] transCurrCode = { 0x03, 0x56 };
             // Only "NE", "N1" and "N2" change TransType. Any other txnType leaves the value
             // already held in the parameter block.
             if (txnType == "NE")
@@ -654,18 +654,18 @@ namespace SyvoVel
             Array.Copy(transCurrCode, 0, param.TransCurrCode, 0, 2);
             try
             {
-                param.TerminalType = (byte)0x11;
+                param.TerminalType = 0x11;
             }
             catch (Exception ex)
             {
                 throw ex;
             }
             // These are the same three bytes that emvProc later writes directly into tag 9F33.
-            byte[] Capability = { (byte)0x60, (byte)0x40, (byte)0x20 };
+            byte[] Capability = { 0x60, 0x40, 0x20 };
             Array.Copy(Capability, 0, param.Capability, 0, 3);
             try
             {
-                byte[] MerchCateCode = { (byte)0x60, (byte)0x12 };
+                byte[] MerchCateCode = { 0x60, 0x12 };
                 Array.Copy(MerchCateCode, 0, param.MerchCateCode, 0, 2);
             }
             catch (Exception ex)
@@ -898,7 +898,7 @@ namespace SyvoVel
                     {
                         try
                         {
-                            DataWithEncryptionMode trackData = emv.getTLVData(trackTags[i], default(EncryptionMode), (byte)0);
+                            DataWithEncryptionMode trackData = emv.getTLVData(trackTags[i], default(EncryptionMode), 0);
                             // These scratch slots share their index with tags[], so they get
                             // overwritten in the main loop below.
                             tagValues[i] = Encoding.ASCII.GetString(trackData.data);
@@ -943,7 +943,7 @@ namespace SyvoVel
                     {
                         try
                         {
-                            DataWithEncryptionMode nameData = emv.getTLVData(nameTags[i], default(EncryptionMode), (byte)0);
+                            DataWithEncryptionMode nameData = emv.getTLVData(nameTags[i], default(EncryptionMode), 0);
                             tagValues[i] = Encoding.ASCII.GetString(nameData.data);
                             tagEntries[i] = "Tag:" + tags[i] + "------Len:" + nameData.data.Length + "------Val:" + tagValues[i];
                             if (nameData != null)
@@ -979,7 +979,7 @@ namespace SyvoVel
                 {
                     try
                     {
-                        DataWithEncryptionMode tagData = emv.getTLVData(tags[i], default(EncryptionMode), (byte)0);
+                        DataWithEncryptionMode tagData = emv.getTLVData(tags[i], default(EncryptionMode), 0);
                         if (tags[i] == 0x57 || tags[i] == 0x5F20)
                         {
                             tagValues[i] = Encoding.UTF8.GetString(tagData.data);
@@ -1033,7 +1033,7 @@ namespace SyvoVel
             {
                 BaseSystemManager baseSystem = new BaseSystemManager();
                 PedManager ped = new PedManager();
-                baseSystem.beepF((byte)6, 1000);
+                baseSystem.beepF(6, 1000);
                 byte[] panData = null;
                 string sPinBlockHex = "";
                 // The PAN is sent as its text bytes. It must already be set from track 2.
@@ -1042,7 +1042,7 @@ namespace SyvoVel
                 verInfo[2].ToString();
                 ui.scrShowText("Please enter PIN");
                 // The PIN block comes back encrypted and is kept as uppercase hex in sFinalData.
-                encpindata = ped.pedGetPinBlock((byte)1, "4", panData, (byte)0, 100000);
+                encpindata = ped.pedGetPinBlock(1, "4", panData, 0, 100000);
                 sPinBlockHex = ByteArrayToHexString(encpindata);
                 sFinalData = sPinBlockHex.ToString();
                 if (sFinalData != null && sFinalData != "")
@@ -1100,7 +1100,7 @@ namespace SyvoVel
             {
                 throw ex;
             }
-            DataWithEncryptionMode amountData = emv.getTLVData(0x9F02, default(EncryptionMode), (byte)0);
+            DataWithEncryptionMode amountData = emv.getTLVData(0x9F02, default(EncryptionMode), 0);
             if (amountData != null)
             {
                 ByteArrayToString(amountData.data);
@@ -1109,7 +1109,7 @@ namespace SyvoVel
             try
             {
                 capkIndex = 0;
-                DataWithEncryptionMode capkIndexData = emv.getTLVData(0x8F, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode capkIndexData = emv.getTLVData(0x8F, default(EncryptionMode), 0);
                 if (capkIndexData != null)
                 {
                     ByteArrayToString(capkIndexData.data);
@@ -1132,7 +1132,7 @@ namespace SyvoVel
             try
             {
                 rid = new byte[5];
-                DataWithEncryptionMode aidData = emv.getTLVData(0x9F06, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode aidData = emv.getTLVData(0x9F06, default(EncryptionMode), 0);
                 if (aidData != null)
                 {
                     string sAidHex = ByteArrayToString(aidData.data);
@@ -1162,7 +1162,7 @@ namespace SyvoVel
             // The AddCapk result is overwritten here. Only the cardAuth result is kept, and then
             // it is not checked.
             capkResult = emv.cardAuth();
-            byte[] terminalCapability = { (byte)0x60, (byte)0x40, (byte)0x20 };
+            byte[] terminalCapability = { 0x60, 0x40, 0x20 };
             emv.setTLVData(0x9F33, terminalCapability);
             byte[] appVersion = null;
             // sAID is lowercase hex from ByteArrayToString, so these literals must also be
@@ -1194,8 +1194,8 @@ namespace SyvoVel
                 // the kernel's TVR, whose own results stay, before it runs the transaction flow.
                 byte[] floorLimit = new byte[4];
                 emv.setTLVData(0x9F1B, floorLimit);
-                byte[] tvr = { (byte)0x80, (byte)0x00, (byte)0x04, (byte)0x80, (byte)0x00 };
-                byte[] kernelTvr = emv.getTLVData(0x95, default(EncryptionMode), (byte)0).data;
+                byte[] tvr = { 0x80, 0x00, 0x04, 0x80, 0x00 };
+                byte[] kernelTvr = emv.getTLVData(0x95, default(EncryptionMode), 0).data;
                 for (int i = 0; i < tvr.Length; i++)
                 {
                     tvr[i] |= kernelTvr[i];
@@ -1226,32 +1226,32 @@ namespace SyvoVel
             Log("emvGetAndPrintResult AcType = " + acType);
             try
             {
-                DataWithEncryptionMode tvrData = emv.getTLVData(0x95, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode tvrData = emv.getTLVData(0x95, default(EncryptionMode), 0);
                 if (tvrData != null)
                 {
                     Log("emvGetAndPrintResult tvr = " + ByteArrayToHexString(tvrData.data));
                 }
-                DataWithEncryptionMode tsiData = emv.getTLVData(0x9B, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode tsiData = emv.getTLVData(0x9B, default(EncryptionMode), 0);
                 if (tsiData != null)
                 {
                     Log("emvGetAndPrintResult tsi = " + ByteArrayToHexString(tsiData.data));
                 }
-                DataWithEncryptionMode cvmData = emv.getTLVData(0x9F34, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode cvmData = emv.getTLVData(0x9F34, default(EncryptionMode), 0);
                 if (cvmData != null)
                 {
                     Log("emvGetAndPrintResult cvm = " + ByteArrayToHexString(cvmData.data));
                 }
-                DataWithEncryptionMode appVersionData = emv.getTLVData(0x9F09, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode appVersionData = emv.getTLVData(0x9F09, default(EncryptionMode), 0);
                 if (appVersionData != null)
                 {
                     Log("emvGetAndPrintResult appversion = " + ByteArrayToHexString(appVersionData.data));
                 }
-                DataWithEncryptionMode cryptogramData = emv.getTLVData(0x9F26, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode cryptogramData = emv.getTLVData(0x9F26, default(EncryptionMode), 0);
                 if (cryptogramData != null)
                 {
                     Log("emvGetAndPrintResult 9f26 = " + ByteArrayToHexString(cryptogramData.data));
                 }
-                DataWithEncryptionMode unpredictableData = emv.getTLVData(0x9F37, default(EncryptionMode), (byte)0);
+                DataWithEncryptionMode unpredictableData = emv.getTLVData(0x9F37, default(EncryptionMode), 0);
                 if (unpredictableData != null)
                 {
                     Log("emvGetAndPrintResult 9f37 = " + ByteArrayToHexString(unpredictableData.data));
