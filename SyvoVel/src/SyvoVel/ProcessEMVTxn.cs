@@ -92,8 +92,7 @@ namespace SyvoVel
                 }
                 else
                 {
-                    byte[] temp = new byte[0];
-                    emv.setTLVData(0x91, temp);
+                    emv.setTLVData(0x91, new byte[0]);
                 }
                 byte[] bResponseCode = null;
                 // Tag 8A carries the code's two characters: "00" and "000" both become "00", and
@@ -196,8 +195,7 @@ namespace SyvoVel
                 }
                 else
                 {
-                    byte[] temp = new byte[0];
-                    emv.setTLVData(0x91, temp);
+                    emv.setTLVData(0x91, new byte[0]);
                 }
                 byte[] bResponseCode = null;
                 // "000" is reduced to the two characters "00" so that tag 8A always carries two
@@ -842,8 +840,7 @@ namespace SyvoVel
             {
                 cfg.receiveTimeout = old;
             }
-            int[] Result = { respCode.code, respBuffer[0] };
-            return Result;
+            return new int[] { respCode.code, respBuffer[0] };
         }
 
         /// <summary>
@@ -1034,17 +1031,14 @@ namespace SyvoVel
                 BaseSystemManager baseSystem = new BaseSystemManager();
                 PedManager ped = new PedManager();
                 baseSystem.beepF(6, 1000);
-                byte[] panData = null;
-                string sPinBlockHex = "";
                 // The PAN is sent as its text bytes. It must already be set from track 2.
-                panData = Encoding.UTF8.GetBytes(sCardNumber);
+                byte[] panData = Encoding.UTF8.GetBytes(sCardNumber);
                 byte[] verInfo = baseSystem.readVerInfo();
                 verInfo[2].ToString();
                 ui.scrShowText("Please enter PIN");
                 // The PIN block comes back encrypted and is kept as uppercase hex in sFinalData.
                 encpindata = ped.pedGetPinBlock(1, "4", panData, 0, 100000);
-                sPinBlockHex = ByteArrayToHexString(encpindata);
-                sFinalData = sPinBlockHex.ToString();
+                sFinalData = ByteArrayToHexString(encpindata);
                 if (sFinalData != null && sFinalData != "")
                 {
                     ui.scrCls();
@@ -1108,7 +1102,6 @@ namespace SyvoVel
             byte capkIndex = 0;
             try
             {
-                capkIndex = 0;
                 DataWithEncryptionMode capkIndexData = emv.getTLVData(0x8F, default(EncryptionMode), 0);
                 if (capkIndexData != null)
                 {
@@ -1128,15 +1121,13 @@ namespace SyvoVel
             {
                 throw ex;
             }
-            byte[] rid = new byte[0];
+            byte[] rid = new byte[5];
             try
             {
-                rid = new byte[5];
                 DataWithEncryptionMode aidData = emv.getTLVData(0x9F06, default(EncryptionMode), 0);
                 if (aidData != null)
                 {
-                    string sAidHex = ByteArrayToString(aidData.data);
-                    sAID = sAidHex;
+                    sAID = ByteArrayToString(aidData.data);
                     // Only the first five bytes of the AID are used to look up the CAPK. aidData
                     // must hold at least five bytes.
                     Array.Copy(aidData.data, 0, rid, 0, 5);
@@ -1184,9 +1175,8 @@ namespace SyvoVel
                 appVersion = StringToByteArray("0064");
             }
             emv.setTLVData(0x9F09, appVersion);
-            byte[] txnDate = null;
             // yyMMdd gives six digits, which pack as BCD into the three bytes of tag 9A.
-            txnDate = StringToByteArray(DateTime.Now.ToString("yyMMdd"));
+            byte[] txnDate = StringToByteArray(DateTime.Now.ToString("yyMMdd"));
             emv.setTLVData(0x9A, txnDate);
             if (stxnType == "N1")
             {
