@@ -932,9 +932,8 @@ namespace EMV_Card
                 RID[0] = 0xA0;
                 RID[4] = 0x04;
             }
-            byte[] b1 = RID;
             // Copies exactly 5 bytes, so the RID field must hold at least 5.
-            Array.Copy(b1, 0, pstEmvCapk.RID, 0, 5);
+            Array.Copy(RID, 0, pstEmvCapk.RID, 0, 5);
             pstEmvCapk.KeyID = 239;
             pstEmvCapk.HashInd = 1;
             pstEmvCapk.ArithInd = 1;
@@ -1291,8 +1290,7 @@ namespace EMV_Card
                 RID[0] = 0xA0;
                 RID[4] = 0x04;
             }
-            b1 = RID;
-            Array.Copy(b1, 0, pstEmvCapk.RID, 0, 5);
+            Array.Copy(RID, 0, pstEmvCapk.RID, 0, 5);
             pstEmvCapk.KeyID = 241;
             pstEmvCapk.HashInd = 1;
             pstEmvCapk.ArithInd = 1;
