@@ -5,16 +5,16 @@ namespace Passbookprinting_STUB {
     [System.Web.Services.WebServiceBindingAttribute(Name="WS_PassbookPrinter", Namespace="http://Dalterex.com/Minolin")]
     public class WS_PassbookPrinter : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
-        private AnDeviceHeader AndeviceHeaderValueField;
+        private AnDeviceHeader anDeviceHeaderValueField;
 
         private PDASync.WSClient.DeviceHeader deviceHeaderValueField;
 
         public AnDeviceHeader AnDeviceHeader {
             get {
-                return this.AndeviceHeaderValueField;
+                return this.anDeviceHeaderValueField;
             }
             set {
-                this.AndeviceHeaderValueField = value;
+                this.anDeviceHeaderValueField = value;
             }
         }
         
@@ -85,7 +85,7 @@ namespace Passbookprinting_STUB {
                 // Only a SOAP fault whose message contains this exact text is turned into "21";
                 // any other SOAP fault is rethrown unchanged, so callers must handle both the code
                 // and exceptions.
-                if (se.Message.ToString().Contains("The operation has timed out"))
+                if (se.Message.Contains("The operation has timed out"))
                 {
                     return "21";
                 }
