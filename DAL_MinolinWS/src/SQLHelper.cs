@@ -406,7 +406,7 @@ namespace DAL_MinolinWS
                 _SqlCmd.Connection=_SqlConn ;
 
                 //Execute The SQL Command
-                int iNoOfRows=Convert.ToInt32(_SqlCmd.ExecuteNonQuery());
+                int iNoOfRows=_SqlCmd.ExecuteNonQuery();
 
                 //Close The Connection
                 CloseConnection();
@@ -735,15 +735,15 @@ namespace DAL_MinolinWS
                 // Each call returns a new connection, separate from _SqlConn. The caller owns it
                 // and must close or dispose it. A new connection is never Open, so this check
                 // always leads to Open.
-                SqlConnection SqlConp=new SqlConnection(DeCryptData(ConfigurationSettings.AppSettings.Get("SqlConnectionString")));
-                    if(SqlConp.State != System.Data.ConnectionState.Open){
+                SqlConnection objConn=new SqlConnection(DeCryptData(ConfigurationSettings.AppSettings.Get("SqlConnectionString")));
+                    if(objConn.State != System.Data.ConnectionState.Open){
                         
-                    SqlConp.Open();
+                    objConn.Open();
 
 
                 }
 
-                return SqlConp;
+                return objConn;
                 
             }
             catch(SqlException ex)
@@ -756,12 +756,12 @@ namespace DAL_MinolinWS
         /// <summary>
         /// This Function Will Decrypt The Given String
         /// </summary>
-        /// <param name="xmlStringToDeCrypt">Which String To Decrypt</param>
+        /// <param name="strToDeCrypt">Which String To Decrypt</param>
         /// <returns>Decrypted String</returns>
-        private String DeCryptData(string  xmlStringToDeCrypt)
+        private String DeCryptData(string  strToDeCrypt)
         {
            
-            TripleDESCryptoServiceProvider mCrpto = new TripleDESCryptoServiceProvider();
+            TripleDESCryptoServiceProvider mCrypto = new TripleDESCryptoServiceProvider();
             try
             {
                 
@@ -771,23 +771,23 @@ namespace DAL_MinolinWS
 
                 // The "sqlkey" setting must decode to 16 or 24 bytes. With any other length, or
                 // with a weak 3DES key, the Key setter throws a CryptographicException.
-                mCrpto.Key =Convert.FromBase64String(strKey); 
+                mCrypto.Key =Convert.FromBase64String(strKey); 
                 // ECB mode does not use the IV. "sqliv" must still be valid Base64 of 8 bytes,
                 // because it is parsed and assigned here.
-                mCrpto.IV = Convert.FromBase64String(strIV);
+                mCrypto.IV = Convert.FromBase64String(strIV);
 
                 //Set The Mode
-                mCrpto.Mode=CipherMode.ECB;
+                mCrypto.Mode=CipherMode.ECB;
                 //Set The Padding
-                mCrpto.Padding=PaddingMode.PKCS7;
+                mCrypto.Padding=PaddingMode.PKCS7;
 
                 // The setting must be Base64 text of the ciphertext. Its decoded length must be a
                 // multiple of the 8-byte 3DES block, or TransformFinalBlock throws.
-                byte [] byteRawStringToDecrypt = Convert.FromBase64String(xmlStringToDeCrypt);
+                byte [] byteRawStringToDecrypt = Convert.FromBase64String(strToDeCrypt);
                 //Create An Instance To Decrypt 
-                ICryptoTransform xEncypt = mCrpto.CreateDecryptor ();   
+                ICryptoTransform xDecrypt = mCrypto.CreateDecryptor ();   
                 //Retrive The Decrypted String As Array Of Bytes
-                byte[] byteResult=xEncypt.TransformFinalBlock(byteRawStringToDecrypt,0,byteRawStringToDecrypt.Length);
+                byte[] byteResult=xDecrypt.TransformFinalBlock(byteRawStringToDecrypt,0,byteRawStringToDecrypt.Length);
 
                 // The plaintext is read as ASCII, so a connection string must hold only ASCII
                 // characters. Any byte above 127 turns into '?' and the connection string changes.
