@@ -59,7 +59,7 @@ namespace SyvoVel
                 Log("final TLV:" + sTLV);
 
                 sCardnumber = sCardNumber;
-                sTrack2data = sTrack2datanew;
+                sTrack2data = sTrack2Data;
                 scustomername = sCustomerName;
                 sTrack1data = sTrack1Data;
                 // sFinalData holds the PIN block as uppercase hex, set by getPinBlock inside
@@ -903,10 +903,9 @@ namespace SyvoVel
                             isTrackClear = trackData.encMode == default(EncryptionMode);
                             // Tag 57 holds packed digits: D separates PAN and expiry, F pads the
                             // end. The track text takes '=' as its separator.
-                            track2String = ByteArrayToHexString(trackData.data).Replace('D', '=').TrimEnd('F');
-                            sTrack2datanew = track2String;
+                            sTrack2Data = ByteArrayToHexString(trackData.data).Replace('D', '=').TrimEnd('F');
                             // The PAN is the part of track 2 before the first '='.
-                            sCardNumber = extractPan(sTrack2datanew);
+                            sCardNumber = extractPan(sTrack2Data);
                             if (sCardNumber != null && sCardNumber != "")
                             {
                                 try
@@ -953,7 +952,7 @@ namespace SyvoVel
                             {
                                 // Track 1 is built from the PAN, the name with '/' removed, and
                                 // track 2 from behind its separator, padded with eleven zeros.
-                                sTrack1Data = "B" + sCardNumber + "^" + sCustomerName + "^" + sTrack2datanew.Substring(sCardNumber.Length + 1) + "00000000000";
+                                sTrack1Data = "B" + sCardNumber + "^" + sCustomerName + "^" + sTrack2Data.Substring(sCardNumber.Length + 1) + "00000000000";
                             }
                             catch (Exception ex)
                             {
@@ -1301,9 +1300,8 @@ namespace SyvoVel
         private string sTag91 = "";
         private String sAID = "";
         private String sFinalData = "";
-        private string track2String = "";
         private string sTrack1Data = "";
-        private string sTrack2datanew = "";
+        private string sTrack2Data = "";
         private String sNewPinBlockData = "";
         private String sCardNumber = "";
         private String sParsedCardNumber = "";
